@@ -127,7 +127,7 @@ public class BoardManager : MonoBehaviour
       Vector2 cur = (Vector2)tile.GetComponent<BoxCollider>().size;
       CreateBoard(cur.x * 4, 6 * cur.y);
       CreateDictionary();
-      PlayerPrefs.GetInt("PlayerLevel", PlayerLevel);
+      PlayerLevel = PlayerPrefs.GetInt("PlayerLevel", PlayerLevel);
       if (ShowsTip) {
         Invoke("HideTip", 3f);
       }
@@ -159,9 +159,7 @@ public class BoardManager : MonoBehaviour
         yield return new WaitForSeconds(Time.deltaTime);
         if ((timer = timer - Time.deltaTime) <= 0) {
           if (GameObject.Find("AFKText") != null && WordsFound.Count > 0) {
-            // Random.Range with integers excludes its maximum, so the last found word is never
-            // picked while there are two or more.
-            GameObject.Find("AFKText").GetComponent<Text>().text = WordsFound[Random.Range(0, WordsFound.Count - 1)];
+            GameObject.Find("AFKText").GetComponent<Text>().text = WordsFound[Random.Range(0, WordsFound.Count)];
           }
           GiveHint();
           ThrowCheers(worry, emoji2);
@@ -294,12 +292,10 @@ public class BoardManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Does nothing if a word was matched since the last goal. A time goal moves to the next level.
-    /// Any other goal reloads the board, sets a new goal and resets the clock to 45 seconds.
+    /// A time goal moves to the next level. Any other goal reloads the board, sets a new goal and
+    /// resets the clock to 45 seconds.
     /// </summary>
     public void TimeCallback() {
-      if (isMatched)
-        return;
       goalgot.GetComponent<AudioSource>().Play();
       goalgot.GetComponent<Text>().text = "Out of Time";
       isWaiting = true;
@@ -571,7 +567,7 @@ public class BoardManager : MonoBehaviour
         // Turns random consonants into vowels until at least numVowels tiles are vowels. This only
         // ends if numVowels is no larger than the tile count.
         while (counter < numVowels) {
-            randomIndex = Random.Range(0, ySize * xSize - 1);
+            randomIndex = Random.Range(0, ySize * xSize);
             if (!IsVowel(indices[randomIndex].GetComponent<TextMesh>().text)) {
                 indices[randomIndex].GetComponent<TextMesh>().text =
                 Random.value < 0.5f ? "A" :
@@ -713,14 +709,13 @@ public class BoardManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Swaps each tile's letter with a random one. The random index never reaches the last tile,
-    /// because the maximum of Random.Range is excluded.
+    /// Swaps each tile's letter with that of a random tile.
     /// </summary>
     public void ScrambleTiles() {
         string temp;
         int randomIndex = 0;
         for (int i = 0; i < indices.Count; i++) {
-            randomIndex = Random.Range(0, indices.Count - 1);
+            randomIndex = Random.Range(0, indices.Count);
             temp = indices[randomIndex].GetComponent<TextMesh>().text;
             indices[randomIndex].GetComponent<TextMesh>().text = indices[i].GetComponent<TextMesh>().text;
             indices[i].GetComponent<TextMesh>().text = temp;
@@ -851,7 +846,7 @@ public class BoardManager : MonoBehaviour
             SubTimer = Mathf.Min(SubTimer + s.Length * 2, subTimeTotal);
         }
         if (words.Count > 0 && GameObject.Find("AFKText") != null) {
-          GameObject.Find("AFKText").GetComponent<Text>().text = words[Random.Range(0, words.Count - 1)].ToUpper();
+          GameObject.Find("AFKText").GetComponent<Text>().text = words[Random.Range(0, words.Count)].ToUpper();
         }
         if (words.Count > 0) {
             StartCoroutine("RefreshTiles");

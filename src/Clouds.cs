@@ -19,9 +19,8 @@ public class Clouds : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        // Translate defaults to local space, so passing transform.right applies the rotation
-        // twice.
-        transform.Translate(transform.right * Time.deltaTime * speed);
+        // Translate defaults to local space, so Vector3.right is the cloud's own right axis.
+        transform.Translate(Vector3.right * Time.deltaTime * speed);
     }
 
     // Reset clouds with a delay
