@@ -91,7 +91,12 @@ public static class Host
         return Print();
     }
 
-    static GameObject Tile(string index) => BoardManager.instance.indices[int.Parse(index)];
+    // Only a tile that is on show can be touched.
+    static GameObject Tile(string index)
+    {
+        var tile = BoardManager.instance.indices[int.Parse(index)];
+        return tile.activeInHierarchy ? tile : throw new IndexOutOfRangeException();
+    }
 
     static void Press(string index)
     {

@@ -43,6 +43,10 @@ public class BoardTests
         Assert.Empty(board.UnScramble("abbreviated"));
         Assert.Empty(board.UnScramble("an"));
         Assert.Empty(board.UnScramble("I'd"));
+        // While the tip shows, the board is waiting: a drag does nothing.
+        Host.Run("drag 0 1 2");
+        Assert.Empty(board.UserMade);
+        Assert.Equal(Color.white, board.indices[1].GetComponent<TextMesh>().color);
         Host.Run("wait 2.9");
         Assert.NotEmpty(Text("Tip"));
         Assert.Empty(Text("Goal"));

@@ -197,13 +197,18 @@ namespace UnityEngine
             frame++;
             now += dt;
             Time.deltaTime = dt;
-            var behaviours = Active().SelectMany(o => o.components.OfType<MonoBehaviour>()).ToList();
-            foreach (var b in behaviours.Where(b => !b.started))
+            List<MonoBehaviour> Behaviours() => Active().SelectMany(o => o.components.OfType<MonoBehaviour>()).ToList();
+            // Objects made by a Start start in the same frame, before any Update.
+            List<MonoBehaviour> fresh;
+            while ((fresh = Behaviours().Where(b => !b.started).ToList()).Count > 0)
             {
-                b.started = true;
-                Call(b, "Start");
+                foreach (var b in fresh)
+                {
+                    b.started = true;
+                    Call(b, "Start");
+                }
             }
-            foreach (var b in behaviours) Call(b, "Update");
+            foreach (var b in Behaviours()) Call(b, "Update");
             foreach (var t in timers.Where(t => t.due <= now + 1e-6).OrderBy(t => t.due).ToList())
             {
                 if (t.rate > 0) t.due += t.rate;
