@@ -22,6 +22,13 @@ public class BoardTests
         for (int i = 0; i < at.Length; i++) board.indices[at[i]].GetComponent<TextMesh>().text = letters[i].ToString();
     }
 
+    // Trails C A T over tiles 0, 1 and 2.
+    static void TrailCat(BoardManager board)
+    {
+        Spell(board, "CAT", 0, 1, 2);
+        Host.Run("drag 0 1 2");
+    }
+
     [Fact]
     public void BoardSetUp()
     {
@@ -123,8 +130,7 @@ public class BoardTests
         Assert.Equal(3, board.GoalWord);
 
         Host.Run("wait 3");
-        Spell(board, "CAT", 0, 1, 2);
-        Host.Run("drag 0 1 2");
+        TrailCat(board);
         Assert.Equal("Got it!", Text("GoalGot"));
         Assert.Equal(1, GameObject.Find("SliderTimer").GetComponent<Slider>().value);
         Host.Run("wait 3.5");
@@ -132,8 +138,7 @@ public class BoardTests
 
         board.GoalWord = 3;
         board.levelSwitchCount = board.LevelSwitchMinimum - 1;
-        Spell(board, "CAT", 0, 1, 2);
-        Host.Run("drag 0 1 2");
+        TrailCat(board);
         Assert.Equal("Level Complete!", Text("Goal"));
         Host.Run("wait 1");
         Assert.NotNull(GameObject.Find("Confetti(Clone)"));
@@ -147,14 +152,12 @@ public class BoardTests
         var board = Play("LevelScore");
         Assert.Equal("Score Of 21", Text("Goal"));
         board.UserScore = 20;
-        Spell(board, "CAT", 0, 1, 2);
-        Host.Run("drag 0 1 2");
+        TrailCat(board);
         Assert.Equal("Got it!", Text("GoalGot"));
         Host.Run("wait 3");
         Assert.Equal("Score Of 42", Text("Goal"));
         board.UserScore = 117;
-        Spell(board, "CAT", 0, 1, 2);
-        Host.Run("drag 0 1 2");
+        TrailCat(board);
         Assert.Equal("Level Complete!", Text("Goal"));
         Host.Run("wait 5");
         Assert.Equal("LevelTime", Scenes.Current);
@@ -168,8 +171,7 @@ public class BoardTests
         board.GoalTime = 10.5f;
         Host.Run("wait 5");
         Assert.Equal("0:09", Text("GoalGot"));
-        Spell(board, "CAT", 0, 1, 2);
-        Host.Run("drag 0 1 2");
+        TrailCat(board);
         Host.Run("wait 3");
         // Each word adds a second a letter: 10.5 - 4 + 3.
         Assert.Equal("0:09", Text("GoalGot"));
@@ -192,8 +194,7 @@ public class BoardTests
         Assert.Equal("3 Words Matched", Text("Goal"));
         foreach (string expected in new[] { "Match Goal: ", "Out of Moves", "Got it!" })
         {
-            Spell(board, "CAT", 0, 1, 2);
-            Host.Run("drag 0 1 2");
+            TrailCat(board);
             Assert.Equal(expected, Text("GoalGot"));
             Host.Run("wait 3");
         }
@@ -219,8 +220,7 @@ public class BoardTests
     public void IdleShowsAFoundWordAndThrowsAWorriedEmoji()
     {
         var board = Play("LevelScore");
-        Spell(board, "CAT", 0, 1, 2);
-        Host.Run("drag 0 1 2");
+        TrailCat(board);
         for (int round = 0; round < 2; round++)
         {
             GameObject.Find("AFKText").GetComponent<Text>().text = string.Empty;
