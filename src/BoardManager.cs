@@ -611,14 +611,13 @@ public class BoardManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Fades the word journal's alpha from 1 to 0 in about 6 steps of 0.17 seconds each. How long
-    /// each step lowers alpha depends on the frame time.
+    /// Fades the word journal's alpha from 1 to 0 in about 6 steps of 0.17 seconds each.
     /// </summary>
     IEnumerator JournalFade() {
         float time = Time.fixedTime;
         float colorA = 1.0f;
         while(colorA > 0) {
-            colorA -= Time.deltaTime;
+            colorA -= 0.17f;
             Mathf.Clamp(colorA, 0, 1);
             journal.GetComponent<Text>().color =
               new Color(journal.GetComponent<Text>().color.r,
@@ -763,7 +762,9 @@ public class BoardManager : MonoBehaviour
               vowelTally++;
             }
         }
-        for (int i = 0; i < indices.Count; i++) {
+        // From the top down, so the letters that trickle down into a refilled tile are never used
+        // ones.
+        for (int i = indices.Count - 1; i >= 0; i--) {
           if (indices[i].GetComponent<TextMesh>().color != Color.white) {
             int randomIndex = Random.Range(0, LetterOptions.Count);
             indices[i].GetComponent<TextMesh>().color = Color.white;
@@ -900,16 +901,16 @@ public class BoardManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Collects letters in a straight line from the selected tile. The first pass goes up its
-    /// column and then down, and the second pass goes left and then right. After each step, the
-    /// letters built so far are checked as a word. Any tile that was greyed by a match is then
-    /// refilled by RefreshTiles.
+    /// Collects letters in a straight line from the selected tile to the board's edges. The first
+    /// pass goes up its column and then down, and the second pass goes left and then right. After
+    /// each step, the letters built so far are checked as a word. Any tile that was greyed by a
+    /// match is then refilled by RefreshTiles.
     /// </summary>
     public void CrossScramble() {
       string build = string.Empty;
       List<int> IDs = new List<int>();
       int ssi = selectedIndex;
-      while (IsTopRow(selectedIndex)) {
+      while (selectedIndex == ssi || IsTopRow(selectedIndex - 1)) {
         if (!IDs.Contains(selectedIndex)) {
           IDs.Add(selectedIndex);
           build += indices[selectedIndex].GetComponent<TextMesh>().text;
@@ -918,7 +919,7 @@ public class BoardManager : MonoBehaviour
         HighlightBoard(build, IDs);
       }
       selectedIndex = ssi;
-      while (IsBottomRow(selectedIndex)) {
+      while (selectedIndex == ssi || IsBottomRow(selectedIndex + 1)) {
         if (!IDs.Contains(selectedIndex)) {
           IDs.Add(selectedIndex);
           build += indices[selectedIndex].GetComponent<TextMesh>().text;
@@ -931,7 +932,7 @@ public class BoardManager : MonoBehaviour
       build = string.Empty;
       IDs.Clear();
       selectedIndex = ssi;
-      while (IsLeftCol(selectedIndex)) {
+      while (selectedIndex == ssi || IsLeftCol(selectedIndex + ySize)) {
         if (!IDs.Contains(selectedIndex)) {
           IDs.Add(selectedIndex);
           build += indices[selectedIndex].GetComponent<TextMesh>().text;
@@ -940,7 +941,7 @@ public class BoardManager : MonoBehaviour
         HighlightBoard(build, IDs);
       }
       selectedIndex = ssi;
-      while (IsRightCol(selectedIndex)) {
+      while (selectedIndex == ssi || IsRightCol(selectedIndex - ySize)) {
         if (!IDs.Contains(selectedIndex)) {
           IDs.Add(selectedIndex);
           build += indices[selectedIndex].GetComponent<TextMesh>().text;

@@ -33,6 +33,9 @@ public class TileScript : MonoBehaviour
 
     private void OnMouseUp()
     {
+        // A press that OnMouseDown refused while the board was waiting has nothing to release.
+        if (!board.isPressed)
+            return;
         board.isPressed = false;
         // Swipe direction is measured from where the board recorded the press, not from this tile.
         Vector2 forw = new Vector2((Input.mousePosition.x - board.pressedMouseCoords.x), (Input.mousePosition.y - board.pressedMouseCoords.y));

@@ -67,15 +67,21 @@ public class BoardTests
     public void TrailAWord()
     {
         var board = Play("LevelScore");
-        Spell(board, "CAT", 0, 1, 2);
+        Spell(board, "CATJQ", 0, 1, 2, 3, 4);
         int expected = board.UnScramble("CAT").Sum(w => w.Length);
         Host.Run("drag 0 1 2");
         Assert.Contains("ACT", Text("Journal"));
         Assert.Contains("CAT", Text("Journal"));
         Assert.Equal(expected, board.UserScore);
         Assert.Equal(Color.green, board.indices[1].GetComponent<TextMesh>().color);
+        // A tap while the board waits does not score the word again.
+        Host.Run("tap 5");
+        Assert.Equal(expected, board.UserScore);
         Host.Run("wait 3");
         Assert.Equal(expected.ToString(), Text("Score"));
+        // The unused letters above the word move down; the used ones are gone.
+        Assert.Equal("J", board.indices[0].GetComponent<TextMesh>().text);
+        Assert.Equal("Q", board.indices[1].GetComponent<TextMesh>().text);
         Assert.Equal("3", Text("BestWordCount"));
         Assert.All(board.indices, t => Assert.Equal(Color.white, t.GetComponent<TextMesh>().color));
 
@@ -112,6 +118,13 @@ public class BoardTests
         Assert.Equal(new[] { board.indices[6], board.indices[7], board.indices[8] }, grey);
         Host.Run("wait 3");
         Assert.All(board.indices, t => Assert.Equal(Color.white, t.GetComponent<TextMesh>().color));
+
+        // A word that reaches the board's edge is found too.
+        Spell(board, new string('Q', 25), Enumerable.Range(0, 25).ToArray());
+        Spell(board, "CAT", 22, 23, 24);
+        Host.Run("tap 22");
+        grey = board.indices.FindAll(t => t.GetComponent<TextMesh>().color == Color.gray);
+        Assert.Equal(new[] { board.indices[22], board.indices[23], board.indices[24] }, grey);
     }
 
     [Fact]
