@@ -124,7 +124,7 @@ public class BoardManager : MonoBehaviour
 
       xSize = Mathf.CeilToInt(rows.GetComponent<Slider>().value);
       ySize = Mathf.CeilToInt(columns.GetComponent<Slider>().value);
-      Vector2 cur = (Vector2)tile.GetComponent<BoxCollider>().size;
+      Vector2 cur = tile.GetComponent<BoxCollider>().size;
       CreateBoard(cur.x * 4, 6 * cur.y);
       CreateDictionary();
       PlayerLevel = PlayerPrefs.GetInt("PlayerLevel", PlayerLevel);
@@ -176,7 +176,7 @@ public class BoardManager : MonoBehaviour
     IEnumerator TrackTime() {
       while(true) {
           while (isPaused) { yield return new WaitForSeconds(0.2f);}
-          GoalTime = Mathf.Max(0, GoalTime -= 0.1f);
+          GoalTime = Mathf.Max(0, GoalTime - 0.1f);
           goalgot.GetComponent<Text>().text = Mathf.Floor(GoalTime/60) + ":" + (Mathf.Floor(GoalTime % 60) < 10 ? "0" : string.Empty) + Mathf.Floor(GoalTime % 60);
           yield return new WaitForSeconds(0.1f);
           if (GoalTime <= 0) {
@@ -193,7 +193,7 @@ public class BoardManager : MonoBehaviour
     IEnumerator SubTime() {
       while(true) {
           while (isPaused) { yield return new WaitForSeconds(0.2f);}
-          SubTimer = Mathf.Max(0, SubTimer -= 0.1f);
+          SubTimer = Mathf.Max(0, SubTimer - 0.1f);
           hinter.GetComponent<Text>().text = (Mathf.Floor(SubTimer % 60) < 10 ? "0" : string.Empty) + Mathf.Floor(SubTimer % 60);
           yield return new WaitForSeconds(0.1f);
           if (SubTimer <= 0) {
@@ -399,7 +399,7 @@ public class BoardManager : MonoBehaviour
         emoji.GetComponent<Renderer>().sharedMaterial.SetTexture("_MainTex", txr);
         emoji.GetComponent<AudioSource>().volume = volumensfx.GetComponent<Slider>().value;
         Destroy(Instantiate(prefab,
-          goalActual.GetComponent<RectTransform>().position + new Vector3(0f, 0f, 0f),
+          goalActual.GetComponent<RectTransform>().position,
           Quaternion.identity), emoji.GetComponent<ParticleSystem>().main.duration * 2);
     }
 
@@ -550,9 +550,9 @@ public class BoardManager : MonoBehaviour
                 // loop never ends.
                 do {
                   letter.GetComponent<TextMesh>().text = LetterOptions[Random.Range(0, LetterOptions.Count)].ToString();
-                } while (LettersShouldBeUnique.Contains(letter.GetComponent<TextMesh>().text.ToCharArray()[0])
-                    && UniqueLetters.Contains(letter.GetComponent<TextMesh>().text.ToCharArray()[0]));
-                UniqueLetters.Add(letter.GetComponent<TextMesh>().text.ToCharArray()[0]);
+                } while (LettersShouldBeUnique.Contains(letter.GetComponent<TextMesh>().text[0])
+                    && UniqueLetters.Contains(letter.GetComponent<TextMesh>().text[0]));
+                UniqueLetters.Add(letter.GetComponent<TextMesh>().text[0]);
                 indices.Add(letter);
             }
         }
@@ -614,7 +614,6 @@ public class BoardManager : MonoBehaviour
     /// Fades the word journal's alpha from 1 to 0 in about 6 steps of 0.17 seconds each.
     /// </summary>
     IEnumerator JournalFade() {
-        float time = Time.fixedTime;
         float colorA = 1.0f;
         while(colorA > 0) {
             colorA -= 0.17f;
@@ -740,7 +739,7 @@ public class BoardManager : MonoBehaviour
         Destroy(indices[i]);
       }
     indices.Clear();
-    Vector2 cur = (Vector2)tile.GetComponent<BoxCollider>().size;
+    Vector2 cur = tile.GetComponent<BoxCollider>().size;
     CreateBoard(cur.x * 4, 6 * cur.y);
     }
 
@@ -752,7 +751,7 @@ public class BoardManager : MonoBehaviour
     IEnumerator RefreshTiles() {
         yield return new WaitForSeconds(2f);
         int vowelTally = 0;
-        foreach (char chr in UserMade.ToCharArray()) {
+        foreach (char chr in UserMade) {
             if (UniqueLetters.Contains(chr)) {
                 UniqueLetters.Remove(chr);
             }
@@ -821,7 +820,7 @@ public class BoardManager : MonoBehaviour
         // The loop stops at the top row, where selectedIndex % ySize equals ySize - 1, so it never
         // crosses into the next column.
         while (selectedIndex % ySize < ySize - 1) {
-          SwapTile(indices[selectedIndex++].gameObject);
+          SwapTile(indices[selectedIndex++]);
         }
         selectedIndex = v;
     }
@@ -979,7 +978,7 @@ public class BoardManager : MonoBehaviour
     /// </summary>
     public string OrderUp(string wrd)  {
       List<string> letters = new List<string>();
-      foreach (char chr in wrd.ToCharArray()) {
+      foreach (char chr in wrd) {
         letters.Add(chr.ToString());
       }
       letters.Sort();

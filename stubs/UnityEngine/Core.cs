@@ -41,7 +41,6 @@ namespace UnityEngine
             inScene = true;
         }
 
-        public GameObject gameObject => this;
         public Transform transform => (Transform)components[0];
         public bool activeInHierarchy => inScene && activeSelf && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
         public void SetActive(bool value) => activeSelf = value;
@@ -235,7 +234,6 @@ namespace UnityEngine
     {
         public static float deltaTime { get; internal set; }
         public static float time => (float)Engine.now;
-        public static float fixedTime => time;
     }
 
     public static class Input
