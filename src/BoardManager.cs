@@ -124,8 +124,8 @@ public class BoardManager : MonoBehaviour
 
       xSize = Mathf.CeilToInt(rows.GetComponent<Slider>().value);
       ySize = Mathf.CeilToInt(columns.GetComponent<Slider>().value);
-      Vector2 cur = tile.GetComponent<BoxCollider>().size;
-      CreateBoard(cur.x * 4, 6 * cur.y);
+      Vector2 tileSize = tile.GetComponent<BoxCollider>().size;
+      CreateBoard(tileSize.x * 4, 6 * tileSize.y);
       CreateDictionary();
       PlayerLevel = PlayerPrefs.GetInt("PlayerLevel", PlayerLevel);
       if (ShowsTip) {
@@ -213,17 +213,17 @@ public class BoardManager : MonoBehaviour
         while (isPaused || IsPauseHints) { yield return new WaitForSeconds(0.2f);}
         int count = 0;
         Dictionary<int,List<string>>.Enumerator thisIterator = words.GetEnumerator();
-        string buildit = string.Empty;
+        string boardLetters = string.Empty;
         for (int indx = 0; indx < indices.Count; indx++) {
-          buildit += indices[indx].GetComponent<TextMesh>().text;
+          boardLetters += indices[indx].GetComponent<TextMesh>().text;
         }
         while (thisIterator.MoveNext() && ++count <= GoalWord) {
-          foreach (string WOB in thisIterator.Current.Value) {
+          foreach (string word in thisIterator.Current.Value) {
             // A word is taken only when GoalWord and the word's length are both at least
             // hinterAid, and its sorted letters appear as one run inside the sorted board letters.
             // A word already in HintScrambles is skipped.
-            if (GoalWord >= hinterAid && hinterAid <= WOB.Length && OrderUp(buildit).Contains(OrderUp(WOB)) && !HintScrambles.Contains(WOB)) {
-              HintScrambles.Add(WOB);
+            if (GoalWord >= hinterAid && hinterAid <= word.Length && OrderUp(boardLetters).Contains(OrderUp(word)) && !HintScrambles.Contains(word)) {
+              HintScrambles.Add(word);
               // The coroutine ends after the first new hint. FinishHintStuff then stops the hint
               // loops and shows the hint button again.
               thisIterator.Dispose();
@@ -739,8 +739,8 @@ public class BoardManager : MonoBehaviour
         Destroy(indices[i]);
       }
     indices.Clear();
-    Vector2 cur = tile.GetComponent<BoxCollider>().size;
-    CreateBoard(cur.x * 4, 6 * cur.y);
+    Vector2 tileSize = tile.GetComponent<BoxCollider>().size;
+    CreateBoard(tileSize.x * 4, 6 * tileSize.y);
     }
 
     /// <summary>
@@ -816,13 +816,13 @@ public class BoardManager : MonoBehaviour
     /// 6, then with 7.
     /// </summary>
     public void TrickleUp() {
-        int v = selectedIndex;
+        int startIndex = selectedIndex;
         // The loop stops at the top row, where selectedIndex % ySize equals ySize - 1, so it never
         // crosses into the next column.
         while (selectedIndex % ySize < ySize - 1) {
           SwapTile(indices[selectedIndex++]);
         }
-        selectedIndex = v;
+        selectedIndex = startIndex;
     }
 
     public void DelayScore() {
@@ -908,8 +908,8 @@ public class BoardManager : MonoBehaviour
     public void CrossScramble() {
       string build = string.Empty;
       List<int> IDs = new List<int>();
-      int ssi = selectedIndex;
-      while (selectedIndex == ssi || IsTopRow(selectedIndex - 1)) {
+      int startIndex = selectedIndex;
+      while (selectedIndex == startIndex || IsTopRow(selectedIndex - 1)) {
         if (!IDs.Contains(selectedIndex)) {
           IDs.Add(selectedIndex);
           build += indices[selectedIndex].GetComponent<TextMesh>().text;
@@ -917,8 +917,8 @@ public class BoardManager : MonoBehaviour
         selectedIndex++;
         HighlightBoard(build, IDs);
       }
-      selectedIndex = ssi;
-      while (selectedIndex == ssi || IsBottomRow(selectedIndex + 1)) {
+      selectedIndex = startIndex;
+      while (selectedIndex == startIndex || IsBottomRow(selectedIndex + 1)) {
         if (!IDs.Contains(selectedIndex)) {
           IDs.Add(selectedIndex);
           build += indices[selectedIndex].GetComponent<TextMesh>().text;
@@ -930,8 +930,8 @@ public class BoardManager : MonoBehaviour
       // one word.
       build = string.Empty;
       IDs.Clear();
-      selectedIndex = ssi;
-      while (selectedIndex == ssi || IsLeftCol(selectedIndex + ySize)) {
+      selectedIndex = startIndex;
+      while (selectedIndex == startIndex || IsLeftCol(selectedIndex + ySize)) {
         if (!IDs.Contains(selectedIndex)) {
           IDs.Add(selectedIndex);
           build += indices[selectedIndex].GetComponent<TextMesh>().text;
@@ -939,8 +939,8 @@ public class BoardManager : MonoBehaviour
         selectedIndex -= ySize;
         HighlightBoard(build, IDs);
       }
-      selectedIndex = ssi;
-      while (selectedIndex == ssi || IsRightCol(selectedIndex - ySize)) {
+      selectedIndex = startIndex;
+      while (selectedIndex == startIndex || IsRightCol(selectedIndex - ySize)) {
         if (!IDs.Contains(selectedIndex)) {
           IDs.Add(selectedIndex);
           build += indices[selectedIndex].GetComponent<TextMesh>().text;
@@ -948,7 +948,7 @@ public class BoardManager : MonoBehaviour
         selectedIndex += ySize;
         HighlightBoard(build, IDs);
       }
-      selectedIndex = ssi;
+      selectedIndex = startIndex;
       if (IDs.Count > 0) {
         StartCoroutine("RefreshTiles");
       }
@@ -959,16 +959,16 @@ public class BoardManager : MonoBehaviour
     /// the sorted forms are equal.
     /// </summary>
     public List<string> UnScramble(string word) {
-        List<string> thisTimeone = new List<string>();
+        List<string> anagrams = new List<string>();
         Dictionary<int, List<string>>.Enumerator thisIterator = words.GetEnumerator();
         while (thisIterator.MoveNext()) {
          foreach (string wordString in thisIterator.Current.Value) {
            if (word.Length == wordString.Length && OrderUp(wordString).Contains(OrderUp(word)))
-             thisTimeone.Add(wordString);
+             anagrams.Add(wordString);
          }
        }
        thisIterator.Dispose();
-       return thisTimeone;
+       return anagrams;
     }
 
     /// <summary>
@@ -982,11 +982,11 @@ public class BoardManager : MonoBehaviour
         letters.Add(chr.ToString());
       }
       letters.Sort();
-      string newTouple = string.Empty;
+      string sorted = string.Empty;
       foreach (string s in letters){
-        newTouple += s;
+        sorted += s;
       }
-      return newTouple.ToLower();
+      return sorted.ToLower();
     }
 
     public bool DoSpritesMatch(GameObject A, GameObject B) { return A.GetComponent<TextMesh>().text == B.GetComponent<TextMesh>().text; }
