@@ -909,7 +909,7 @@ public class BoardManager : MonoBehaviour
       string build = string.Empty;
       List<int> IDs = new List<int>();
       int startIndex = selectedIndex;
-      while (selectedIndex == startIndex || IsTopRow(selectedIndex - 1)) {
+      while (selectedIndex == startIndex || HasTileAbove(selectedIndex - 1)) {
         if (!IDs.Contains(selectedIndex)) {
           IDs.Add(selectedIndex);
           build += indices[selectedIndex].GetComponent<TextMesh>().text;
@@ -918,7 +918,7 @@ public class BoardManager : MonoBehaviour
         HighlightBoard(build, IDs);
       }
       selectedIndex = startIndex;
-      while (selectedIndex == startIndex || IsBottomRow(selectedIndex + 1)) {
+      while (selectedIndex == startIndex || HasTileBelow(selectedIndex + 1)) {
         if (!IDs.Contains(selectedIndex)) {
           IDs.Add(selectedIndex);
           build += indices[selectedIndex].GetComponent<TextMesh>().text;
@@ -931,7 +931,7 @@ public class BoardManager : MonoBehaviour
       build = string.Empty;
       IDs.Clear();
       selectedIndex = startIndex;
-      while (selectedIndex == startIndex || IsLeftCol(selectedIndex + ySize)) {
+      while (selectedIndex == startIndex || HasColumnLeft(selectedIndex + ySize)) {
         if (!IDs.Contains(selectedIndex)) {
           IDs.Add(selectedIndex);
           build += indices[selectedIndex].GetComponent<TextMesh>().text;
@@ -940,7 +940,7 @@ public class BoardManager : MonoBehaviour
         HighlightBoard(build, IDs);
       }
       selectedIndex = startIndex;
-      while (selectedIndex == startIndex || IsRightCol(selectedIndex - ySize)) {
+      while (selectedIndex == startIndex || HasColumnRight(selectedIndex - ySize)) {
         if (!IDs.Contains(selectedIndex)) {
           IDs.Add(selectedIndex);
           build += indices[selectedIndex].GetComponent<TextMesh>().text;
@@ -992,12 +992,12 @@ public class BoardManager : MonoBehaviour
     public bool DoSpritesMatch(GameObject A, GameObject B) { return A.GetComponent<TextMesh>().text == B.GetComponent<TextMesh>().text; }
 
     /// <summary>
-    /// The four edge checks assume the index order set up in CreateBoard. TopRow and BottomRow mean
-    /// the tile still has a neighbour above or below in the same column. LeftCol and RightCol mean
-    /// a column exists ySize indices away.
+    /// The four edge checks assume the index order set up in CreateBoard. HasTileAbove and
+    /// HasTileBelow look for a neighbour in the same column. HasColumnLeft and HasColumnRight look
+    /// for a column ySize indices away.
     /// </summary>
-    public bool IsTopRow(int selection) { return ySize - 1 > selection % ySize; }
-    public bool IsBottomRow(int selection) { return 0 < selection % ySize; }
-    public bool IsLeftCol(int selection) { return -1 < selection - ySize; }
-    public bool IsRightCol(int selection) { return indices.Count > selection + ySize; }
+    public bool HasTileAbove(int selection) { return ySize - 1 > selection % ySize; }
+    public bool HasTileBelow(int selection) { return 0 < selection % ySize; }
+    public bool HasColumnLeft(int selection) { return -1 < selection - ySize; }
+    public bool HasColumnRight(int selection) { return indices.Count > selection + ySize; }
 }

@@ -46,21 +46,21 @@ public class TileScript : MonoBehaviour
         {
             // A swipe counts as vertical only while the horizontal part of the unit vector stays
             // within ±0.5, about 60 degrees around the axis.
-            if (forw.y > 0 && forw.x > -.5f && forw.x < .5f && board.IsTopRow(board.selectedIndex))
+            if (forw.y > 0 && forw.x > -.5f && forw.x < .5f && board.HasTileAbove(board.selectedIndex))
             {
                 // Indices run down each column, so plus or minus one steps within a column and
                 // ySize steps across columns.
                 board.SwapTile(board.indices[board.selectedIndex + 1]);
             }
-            else if (forw.y < 0 && forw.x > -.5f && forw.x < .5f && board.IsBottomRow(board.selectedIndex))
+            else if (forw.y < 0 && forw.x > -.5f && forw.x < .5f && board.HasTileBelow(board.selectedIndex))
             {
                 board.SwapTile(board.indices[board.selectedIndex - 1]);
             }
-            else if (forw.x < 0 && forw.y > -.5f && forw.y < .5f && board.IsLeftCol(board.selectedIndex))
+            else if (forw.x < 0 && forw.y > -.5f && forw.y < .5f && board.HasColumnLeft(board.selectedIndex))
             {
                 board.SwapTile(board.indices[board.selectedIndex - board.ySize]);
             }
-            else if (forw.x > 0 && forw.y > -.5f && forw.y < .5f && board.IsRightCol(board.selectedIndex))
+            else if (forw.x > 0 && forw.y > -.5f && forw.y < .5f && board.HasColumnRight(board.selectedIndex))
             {
                 board.SwapTile(board.indices[board.selectedIndex + board.ySize]);
             }

@@ -319,14 +319,14 @@ public class BoardTests
         Host.Start("02Level0");
         var board = BoardManager.instance;
         // 5 x 5: index 4 is the top of column 0, 20 the bottom of the last column.
-        Assert.False(board.IsTopRow(4));
-        Assert.True(board.IsTopRow(3));
-        Assert.False(board.IsBottomRow(5));
-        Assert.True(board.IsBottomRow(6));
-        Assert.False(board.IsLeftCol(4));
-        Assert.True(board.IsLeftCol(5));
-        Assert.False(board.IsRightCol(20));
-        Assert.True(board.IsRightCol(19));
+        Assert.False(board.HasTileAbove(4));
+        Assert.True(board.HasTileAbove(3));
+        Assert.False(board.HasTileBelow(5));
+        Assert.True(board.HasTileBelow(6));
+        Assert.False(board.HasColumnLeft(4));
+        Assert.True(board.HasColumnLeft(5));
+        Assert.False(board.HasColumnRight(20));
+        Assert.True(board.HasColumnRight(19));
         Assert.Equal("aet", board.OrderUp("TEA"));
         Assert.Equal(new[] { "dens", "ends", "send" }, board.UnScramble("SEND").Select(w => w.ToLower()).Distinct().OrderBy(w => w));
     }
